@@ -70,15 +70,15 @@ public class ReleaseTests
   public void SelectedDocumentIsCutIntoBookletOrderAndOthersPassWhole()
   {
     string[] pages = Release(settings => { settings.DocumentSelection = SplitterSettings.SelectionType.List; settings.DocumentList = "1"; }, Booklet, new[]{ Scan("A") });
-    Assert.Equal(new[]{ "1 1 1 Part 1/2 of 8|1", "1 2 1 Part 0/2 of 2|7", "1 3 2 Part 1/2 of 6|3", "1 4 2 Part 0/2 of 4|5",
-                        "1 5 3 Part 1/2 of 4|5", "1 6 3 Part 0/2 of 6|3", "1 7 4 Part 1/2 of 2|7", "1 8 4 Part 0/2 of 8|1", "2 1 1 A" }, pages);
+    Assert.Equal(new[]{ "1 1 1 Part 2/2 of 8|1", "1 2 1 Part 1/2 of 2|7", "1 3 2 Part 2/2 of 6|3", "1 4 2 Part 1/2 of 4|5",
+                        "1 5 3 Part 2/2 of 4|5", "1 6 3 Part 1/2 of 6|3", "1 7 4 Part 2/2 of 2|7", "1 8 4 Part 1/2 of 8|1", "2 1 1 A" }, pages);
   }
 
   [Fact]
   public void CoversAreDropped()
   {
     string[] pages = Release(settings => settings.DeleteCover = new[]{ true, true, true, true }, Booklet);
-    Assert.Equal(new[]{ "1 1 1 Part 1/2 of 6|3", "1 2 1 Part 0/2 of 4|5", "1 3 2 Part 1/2 of 4|5", "1 4 2 Part 0/2 of 6|3" }, pages);
+    Assert.Equal(new[]{ "1 1 1 Part 2/2 of 6|3", "1 2 1 Part 1/2 of 4|5", "1 3 2 Part 2/2 of 4|5", "1 4 2 Part 1/2 of 6|3" }, pages);
   }
 
   /// <summary>
@@ -86,8 +86,8 @@ public class ReleaseTests
   /// before it; insert before middle keeps the whole document one booklet.
   /// </summary>
   [Theory]
-  [InlineData(false, "1 1 1 Part 1/2 of 1|2", "1 2 1 N", "1 3 2 Part 0/2 of 1|2", "1 4 3 Part 1/2 of 3|4", "1 5 3 Part 0/2 of 3|4")]
-  [InlineData(true, "1 1 1 Part 1/2 of 1|2", "1 2 1 N", "1 3 2 Part 1/2 of 3|4", "1 4 2 Part 0/2 of 3|4", "1 5 3 Part 0/2 of 1|2")]
+  [InlineData(false, "1 1 1 Part 2/2 of 1|2", "1 2 1 N", "1 3 2 Part 1/2 of 1|2", "1 4 3 Part 2/2 of 3|4", "1 5 3 Part 1/2 of 3|4")]
+  [InlineData(true, "1 1 1 Part 2/2 of 1|2", "1 2 1 N", "1 3 2 Part 2/2 of 3|4", "1 4 2 Part 1/2 of 3|4", "1 5 3 Part 1/2 of 1|2")]
   public void InsertedPagesGoInsideTheBooklet(bool beforeMiddle, params string[] expected)
   {
     string[] pages = Release(settings => { settings.InsertNext = true; settings.InsertBeforeMiddle = beforeMiddle; }, new[]{ Scan("1|2"), Scan("N", 5), Scan("3|4") });
@@ -95,8 +95,8 @@ public class ReleaseTests
   }
 
   [Theory]
-  [InlineData(20, "1 1 1 Part 0/2 of B")]
-  [InlineData(5, "1 1 1 Part 1/2 of B", "1 2 1 Part 0/2 of B")]
+  [InlineData(20, "1 1 1 Part 1/2 of B")]
+  [InlineData(5, "1 1 1 Part 2/2 of B", "1 2 1 Part 1/2 of B")]
   public void BlankHalvesAreDroppedUpToTheLevel(int blankLevel, params string[] expected)
   {
     string[] pages = Release(settings => { settings.DeleteBlanks = true; settings.BlankLevel = blankLevel; }, new[]{ Scan("B", blankRight: true) });

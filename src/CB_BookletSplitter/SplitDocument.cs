@@ -232,7 +232,7 @@ class SplitDocument : IDocument
           tif.Bitmap = tif.Bitmap.Stamp();
         }
         if (!string.IsNullOrEmpty(description)) {
-          tif.Description = string.Format("Part {0}/{1} of {2}", segment, noOfSegments, description);
+          tif.Description = string.Format("Part {0}/{1} of {2}", segment + 1, noOfSegments, description);
         }
         tif.Save(fileName[segment]);
       }

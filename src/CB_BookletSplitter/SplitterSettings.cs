@@ -156,7 +156,7 @@ class SplitterSettings
   {
     using (GALRANIA.Common.Serializer serializer = new GALRANIA.Common.Serializer(output)) {
       // Format version. It must equal the newest case in the constructor.
-      serializer.Write((int)2);
+      serializer.Write(2);
       serializer.Write((int)DocumentSelection);
       serializer.Write(DocumentList);
       serializer.Write((int)ImageSelection);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using CB_BookletSplitter;
 using GALRANIA.Common;
+using Kofax.Eclipse.Base;
 using Xunit;
 
 public class SettingsTests
@@ -87,7 +88,7 @@ public class SettingsTests
       SplitterSettings settings = Read(input);
       Assert.Equal(SplitterSettings.SelectionType.All, settings.DocumentSelection);
       Assert.Equal(20, settings.BlankLevel);
-      Assert.Equal(new Guid("{9AC3FD0C-5753-42fc-907A-587948AC9585}"), settings.Connector);
+      Assert.Equal(FolderExporter.ConnectorId, settings.Connector);
       Assert.Empty(settings.ConnectorSettings);
     }
   }
